@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class Singleton<T> : MonoBehaviour where T : MonoBehaviour {
+	private static T instance;
+
+	// The scene's object of type T, or a new GameObject with a T when the scene has none.
+	public static T Instance {
+		get {
+			if (instance == null) {
+				instance = FindObjectOfType<T> ();
+				if (instance == null) {
+					instance = new GameObject (typeof(T).Name).AddComponent<T> ();
+				}
+			}
+			return instance;
+		}
+	}
+}
