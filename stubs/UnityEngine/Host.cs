@@ -1,6 +1,7 @@
 // Not part of Unity: the host's side of this stand-in for the Unity engine, which Unity's player does for a real game:
 // it holds the scene and the assets, and runs the frames with the player's touch.
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine {
@@ -34,7 +35,7 @@ namespace UnityEngine {
 			List<MonoBehaviour> behaviours = new List<MonoBehaviour> ();
 			foreach (GameObject obj in scene.ToArray ()) {
 				if (obj.activeSelf) {
-					behaviours.AddRange (obj.components.FindAll (component => component is MonoBehaviour).ConvertAll (component => (MonoBehaviour)component));
+					behaviours.AddRange (obj.components.OfType<MonoBehaviour> ());
 				}
 			}
 			foreach (MonoBehaviour behaviour in behaviours) {
