@@ -77,7 +77,6 @@ public class PlayerManager : Singleton<PlayerManager> {
 			}
 		}
 		ShowUpNexts ();
-		gameManager.LoadEmptyCells ();
 		playStatus = (GamePlayStatus)GameSetting.curStatus;
 	}
 
