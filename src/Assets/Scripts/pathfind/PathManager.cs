@@ -39,8 +39,8 @@ public class PathManager {
 		}
 
 		while (nodeArray.Count > 0) {
-			minIndex = ExtraMin ();
-			Debug.Log ("Extra min = " + minIndex.ToString ());
+			minIndex = ExtractMin ();
+			Debug.Log ("Extract min = " + minIndex.ToString ());
 			if (minIndex == -1)
 				break;
 			closedArray.Add (minIndex);
@@ -61,7 +61,7 @@ public class PathManager {
 		return path.ToArray ();
     }
 
-	public static int ExtraMin() {
+	public static int ExtractMin() {
 		int min = INF_DIST + 1;
 		int index = -1;
 		foreach (int i in nodeArray) {
