@@ -176,14 +176,12 @@ public class GameManager : Singleton<GameManager> {
 		int count = 0;
 		int saveValue = 0;
 		int saveLine = 0;
-		int startX = 0;
 		int endX = 0;
 
 		for (i = 0; i < 7; i ++) {
 			count = 0;
 			saveValue = GameSetting.curTable [0, i];
 			saveLine = 0;
-			startX = 0;
 			endX = 0;
 
 			for(j = 1; j < 7; j++){
@@ -227,14 +225,12 @@ public class GameManager : Singleton<GameManager> {
 		int count = 0;
 		int saveValue = 0;
 		int saveLine = 0;
-		int startX = 0;
 		int endX = 0;
 
 		for (j = 0; j < 7; j ++) {
 			count = 0;
 			saveValue = GameSetting.curTable [j, 0];
 			saveLine = 0;
-			startX = 0;
 			endX = 0;
 			
 			for(i = 1; i < 7; i++){
