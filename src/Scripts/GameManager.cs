@@ -277,7 +277,7 @@ public class GameManager : Singleton<GameManager> {
 		int saveValue;
 		int endDiagonal;
 
-		int savex;
+		int cellValue;
 
 		for (int i = 0; i < 13; i++) {
 			saveValue = GameSetting.curTable[startX[i], startY[i]];
@@ -293,14 +293,14 @@ public class GameManager : Singleton<GameManager> {
 					break;
 				}
 
-				savex = GameSetting.curTable[cx, cy];
+				cellValue = GameSetting.curTable[cx, cy];
 				if(saveValue == 0){
 					saveValue = GameSetting.curTable[cx, cy];
 					endDiagonal = cx;
 					count = 0;
-				} else if (savex == saveValue) {
+				} else if (cellValue == saveValue) {
 					count++;
-				} else if(savex != saveValue) {
+				} else if(cellValue != saveValue) {
 					if(count >= 3){
 						Line line = new Line();
 						int X = endDiagonal;
@@ -335,7 +335,7 @@ public class GameManager : Singleton<GameManager> {
 		int saveValue;
 		int endDiagonal;
 		
-		int savex;
+		int cellValue;
 
 		for (int i = 0; i < 13; i++) {
 			saveValue = GameSetting.curTable[startX[i], startY[i]];
@@ -351,14 +351,14 @@ public class GameManager : Singleton<GameManager> {
 					break;
 				}
 				
-				savex = GameSetting.curTable[cx, cy];
+				cellValue = GameSetting.curTable[cx, cy];
 				if(saveValue == 0){
 					saveValue = GameSetting.curTable[cx, cy];
 					endDiagonal = cx;
 					count = 0;
-				} else if (savex == saveValue) {
+				} else if (cellValue == saveValue) {
 					count++;
-				} else if(savex != saveValue) {
+				} else if(cellValue != saveValue) {
 					if(count >= 3){
 						Line line = new Line();
 						int X = endDiagonal;
