@@ -520,7 +520,7 @@ public class GameManager : Singleton<GameManager> {
 	}
 
 	public bool CanUseBomb(){
-		return GameSetting.curBombCount > 0 ? true : false;
+		return GameSetting.curBombCount > 0;
 	}
 
 	public void ShowLeaderboard()
