@@ -44,7 +44,7 @@ public class GameCell : MonoBehaviour {
 			return;
 		}
 
-		transform.localPosition = new Vector3((float)col, (float)row, 0f);
+		transform.localPosition = new Vector3(col, row, 0f);
 
 		itemRenderer.sprite = Resources.Load("Images/" + cellType.ToString(), typeof(Sprite)) as Sprite;
 	}

@@ -166,7 +166,7 @@ public class PlayerManager : Singleton<PlayerManager> {
 				if (checkNear [col, row] == 1) {
 					GameObject mark = new GameObject ("CheckMark");
 					mark.transform.parent = cellTable;
-					mark.transform.localPosition = new Vector3 ((float)col, (float)row, 0f);
+					mark.transform.localPosition = new Vector3 (col, row, 0f);
 					mark.AddComponent<SpriteRenderer> ().sprite = Resources.Load ("Images/checkmark", typeof(Sprite)) as Sprite;
 					checkMarks.Add (mark);
 				}
@@ -182,7 +182,7 @@ public class PlayerManager : Singleton<PlayerManager> {
 	}
 
 	public void DrawMovableCell (GameCell cell, int col, int row) {
-		cell.transform.localPosition = new Vector3 ((float)col, (float)row, 0f);
+		cell.transform.localPosition = new Vector3 (col, row, 0f);
 	}
 
 	// Moves the cell along the shortest free path; false where there is none.
@@ -203,7 +203,7 @@ public class PlayerManager : Singleton<PlayerManager> {
 	IEnumerator WalkCell (GameCell cell, int[] path) {
 		isCellWalking = true;
 		foreach (int idx in path) {
-			cell.transform.localPosition = new Vector3 ((float)(idx % 7), (float)(idx / 7), 0f);
+			cell.transform.localPosition = new Vector3 (idx % 7, idx / 7, 0f);
 			yield return null;
 		}
 		isCellWalking = false;
