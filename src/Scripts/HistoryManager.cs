@@ -37,7 +37,7 @@ public class HistoryManager
         HistoryItem h = new HistoryItem();
 
         h.curLevel = GameSetting.curLevel;
-        h.curStatus = 2;
+        h.curStatus = (int)PlayerManager.GamePlayStatus.MoveFruit;
         h.curLines = GameSetting.curLines;
         h.curScore = GameSetting.curScore;
         h.curCombo = GameSetting.curCombo;
