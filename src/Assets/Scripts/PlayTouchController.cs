@@ -201,10 +201,10 @@ public class PlayTouchController : MonoBehaviour {
     }
     public bool IsTouchedCollider(BoxCollider2D target) {
         Ray camRay = Camera.main.ScreenPointToRay(Input.mousePosition);
-        RaycastHit2D[] rayhit = Physics2D.RaycastAll(camRay.origin, Vector2.zero);
-        foreach (var ray in rayhit)
+        RaycastHit2D[] rayHits = Physics2D.RaycastAll(camRay.origin, Vector2.zero);
+        foreach (var rayHit in rayHits)
         {
-            if (ray.collider != null && ray.collider == target)
+            if (rayHit.collider != null && rayHit.collider == target)
                 return true;
         }
         return false;
