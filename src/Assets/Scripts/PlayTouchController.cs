@@ -67,9 +67,9 @@ public class PlayTouchController : MonoBehaviour {
 
     public IEnumerator FinishBombMoving() {
         Vector3 pos = Input.mousePosition;
-        Vector3 newpos = new Vector3(3.5f, 5, -10);
+        Vector3 tableOffset = new Vector3(3.5f, 5, -10);
         pos = Camera.main.ScreenToWorldPoint(pos);
-        pos += newpos;
+        pos += tableOffset;
         int selcol, selrow;
         GetSelectedCell(pos, out selcol, out selrow);
         GameCell cell = PlayerManager.Instance.SelectCell(selcol, selrow);
@@ -90,9 +90,9 @@ public class PlayTouchController : MonoBehaviour {
 
     public void FinishCellMoving() {
         Vector3 pos = Input.mousePosition;
-        Vector3 newpos = new Vector3(3.5f, 5, -10);
+        Vector3 tableOffset = new Vector3(3.5f, 5, -10);
         pos = Camera.main.ScreenToWorldPoint(pos);
-        pos += newpos;
+        pos += tableOffset;
         int selcol, selrow;
         GetSelectedCell(pos, out selcol, out selrow);
         GameCell cell = PlayerManager.Instance.SelectCell(selcol, selrow);
@@ -111,9 +111,9 @@ public class PlayTouchController : MonoBehaviour {
 
     public void SelectTableCell() {
         Vector3 pos = Input.mousePosition;
-        Vector3 newpos = new Vector3(3.5f, 5, -10);
+        Vector3 tableOffset = new Vector3(3.5f, 5, -10);
         pos = Camera.main.ScreenToWorldPoint(pos);
-        pos += newpos;
+        pos += tableOffset;
         int selcol, selrow;
         GetSelectedCell(pos, out selcol, out selrow);
         Debug.Log("Selected Cell is (" + selcol.ToString() + ", " + selrow.ToString() + ") ");
@@ -155,9 +155,9 @@ public class PlayTouchController : MonoBehaviour {
     public void MoveCellObject()
     {
         Vector3 pos = Input.mousePosition;
-        Vector3 newpos = new Vector3(3.5f, 5, -10);
+        Vector3 tableOffset = new Vector3(3.5f, 5, -10);
         pos = Camera.main.ScreenToWorldPoint(pos);
-        pos += newpos;
+        pos += tableOffset;
         int selcol, selrow;
         GetSelectedCell(pos, out selcol, out selrow);
         Debug.Log("Selected Cell is (" + selcol.ToString() + ", " + selrow.ToString() + ") ");
